@@ -100,7 +100,7 @@ namespace DataOperationMySql5
         // Static variables for the database
         public const string DB_NAME = "lanrotiadb";
         public const string DB_USERID = "root";
-        public const string DB_USERPASS = "<db-password>";
+        public const string DB_USERPASS = "YOUR_DB_PASSWORD";
         public const string DB_HOST = "localhost";
         public const string DB_PORT = "3307";
         public const string DB_SERVICE = "MySQLLanrotiaInsight";

@@ -81,9 +81,8 @@ namespace InsightDataMigrationTool
         }
 
         /// <summary>
-        /// True only if every MySQL 5.1 table that is also found in the MySQL 8.0 dictionary has
-        /// the same row count there. A 5.1 table missing from the 8.0 side leaves isEqual as set by
-        /// the previous table, so it does not by itself fail the check.
+        /// True only if every MySQL 5.1 table is found in the MySQL 8.0 dictionary with the same
+        /// row count there. A 5.1 table missing from the 8.0 side fails the check.
         /// </summary>
         public bool CompareDB(Dictionary<String, int> mysql5, Dictionary<String, int> mysql8)
         {
@@ -97,6 +96,7 @@ namespace InsightDataMigrationTool
 
             foreach (KeyValuePair<String, Int32> entry in mysql5)
             {
+                isEqual = false;
                 foreach (KeyValuePair<String, Int32> entry1 in mysql8)
                 {
                     if (entry.Key == entry1.Key)
@@ -114,7 +114,7 @@ namespace InsightDataMigrationTool
                     }
                 }
 
-                // Stop at the first mismatched count, since one mismatch already decides the
+                // Stop at the first missing table or mismatched count, since one already decides the
                 // result.
                 if (isEqual == false)
                 {

@@ -1,0 +1,1 @@
+-- Placeholder: the product's CaselladBadge2ModifyDBTables upgrade script is not part of these sources.

@@ -1,0 +1,1 @@
+-- Placeholder: the product's LanrotiaCEL62XEnhancedModifyDBTables upgrade script is not part of these sources.

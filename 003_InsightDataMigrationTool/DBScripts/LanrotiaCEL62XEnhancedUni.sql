@@ -1,0 +1,1 @@
+-- Placeholder: the product's LanrotiaCEL62XEnhancedUni upgrade script is not part of these sources.

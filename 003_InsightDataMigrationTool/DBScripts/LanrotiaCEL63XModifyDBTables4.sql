@@ -1,0 +1,1 @@
+-- Placeholder: the product's LanrotiaCEL63XModifyDBTables4 upgrade script is not part of these sources.

@@ -1,0 +1,1 @@
+-- Placeholder: the product's LanrotiaInsightModifyDBTables upgrade script is not part of these sources.
