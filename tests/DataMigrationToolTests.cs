@@ -123,7 +123,8 @@ namespace InsightDataMigrationTool.Tests
             // The test runner's folder has no closing separator, unlike the tool's own folder, so
             // the script runs in a domain based where the tool expects.
             string path = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            File.WriteAllText(path + "DBScripts/TestScript.sql", "CREATE TABLE script_ran (id INT);\n");
+            string script = path + "DBScripts/TestScript.sql";
+            File.WriteAllText(script, "CREATE TABLE script_ran (id INT);\n");
             AppDomain domain = AppDomain.CreateDomain("tool", null, new AppDomainSetup { ApplicationBase = path });
             try
             {
@@ -135,7 +136,7 @@ namespace InsightDataMigrationTool.Tests
             finally
             {
                 AppDomain.Unload(domain);
-                File.Delete(path + "DBScripts/TestScript.sql");
+                File.Delete(script);
                 TestMachine.Execute("3308", "DROP TABLE IF EXISTS script_ran");
             }
         }
