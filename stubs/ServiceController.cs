@@ -44,5 +44,10 @@ namespace System.ServiceProcess
                 return ServiceControllerStatus.Stopped;
             }
         }
+
+        // The stand-in opens no service handle, so there is nothing to release.
+        public void Close()
+        {
+        }
     }
 }

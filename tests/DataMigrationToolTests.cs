@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Configuration;
 using System.Drawing;
 using System.IO;
 using Microsoft.Win32;
@@ -109,6 +110,8 @@ namespace InsightDataMigrationTool.Tests
                 Assert.True(tool.CompareDB(tool.GetMySql5TableRowCount(), mysql8));
                 Assert.Equal(3, mysql8["migrated_orders"]);
                 Assert.Equal("Bo'b", TestMachine.Execute("3308", "SELECT name FROM migrated_customers WHERE id = @p0", 2));
+                // The dump and the load log in with the configuration file's settings.
+                Assert.False(TestMachine.AssemblyHolds(typeof(DataMigrationTool), ConfigurationManager.AppSettings["Mysql5Password"]));
             }
             finally
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using DataOperationMySql5;
 using DataOperationMySql8;
@@ -61,6 +62,10 @@ namespace InsightDataMigrationTool.Tests
             Assert.Equal("3308", mysql8.Rows[0]["port"].ToString());
             Assert.Equal("3307", Mysql5Handler.ExecuteScalarUsingMySQL("SELECT @@port").ToString());
             Assert.Equal("3308", Mysql8Handler.ExecuteScalarUsingMySQL("SELECT @@port").ToString());
+
+            // They log in with the configuration file's settings, which neither library holds.
+            Assert.False(TestMachine.AssemblyHolds(typeof(Mysql5Handler), ConfigurationManager.AppSettings["Mysql5Password"]));
+            Assert.False(TestMachine.AssemblyHolds(typeof(Mysql8Handler), ConfigurationManager.AppSettings["Mysql8Password"]));
         }
 
         [Fact]

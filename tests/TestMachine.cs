@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using MySql.Data.MySqlClient;
 using Xunit;
 
@@ -32,6 +33,15 @@ namespace InsightDataMigrationTool.Tests
                 connection.Open();
                 return command.ExecuteScalar();
             }
+        }
+
+        /// <summary>
+        /// Whether the built assembly of type holds text among its strings, which it keeps as UTF-16.
+        /// </summary>
+        public static bool AssemblyHolds(Type type, string text)
+        {
+            Encoding bytes = Encoding.GetEncoding(28591);
+            return bytes.GetString(File.ReadAllBytes(type.Assembly.Location)).Contains(bytes.GetString(Encoding.Unicode.GetBytes(text)));
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -99,8 +100,9 @@ namespace DataOperationMySql5
     {
         // Static variables for the database
         public const string DB_NAME = "lanrotiadb";
-        public const string DB_USERID = "root";
-        public const string DB_USERPASS = "YOUR_DB_PASSWORD";
+        // The login is read from the application's configuration file, so none is built in.
+        public static readonly string DB_USERID = ConfigurationManager.AppSettings["Mysql5UserId"];
+        public static readonly string DB_USERPASS = ConfigurationManager.AppSettings["Mysql5Password"];
         public const string DB_HOST = "localhost";
         public const string DB_PORT = "3307";
         public const string DB_SERVICE = "MySQLLanrotiaInsight";

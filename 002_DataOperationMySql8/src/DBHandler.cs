@@ -1,5 +1,6 @@
 using MySql.Data.MySqlClient;
 using System;
+using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
@@ -20,14 +21,14 @@ namespace DataOperationMySql8
         public const string DB_NAME = "lanrotiadb";
 
         /// <summary>
-        ///Contains database user ID. 
+        ///Contains database user ID, read from the application's configuration file.
         /// </summary>
-        public const string DB_USERID = "root";
+        public static readonly string DB_USERID = ConfigurationManager.AppSettings["Mysql8UserId"];
 
         /// <summary>
-        /// Contains database user password.
+        /// Contains database user password, read from the application's configuration file.
         /// </summary>
-        public const string DB_USERPASS = "YOUR_DB_PASSWORD";
+        public static readonly string DB_USERPASS = ConfigurationManager.AppSettings["Mysql8Password"];
 
         /// <summary>
         /// Contains database host.

@@ -45,6 +45,7 @@ namespace InsightDataMigrationTool
                 process.StartInfo.UseShellExecute = false;
                 process.Start();
                 process.WaitForExit();
+                process.Close();
             }
             catch (Exception objex)
             {
@@ -134,7 +135,7 @@ namespace InsightDataMigrationTool
         {
             try
             {
-                string cmdArguments = "mysqldump -P 3307 -u root -pYOUR_DB_PASSWORD lanrotiadb > c:\\ProgramData\\LanrotiaV17DataBackup\\caselladb.sql";
+                string cmdArguments = "mysqldump -P 3307 -u " + DataOperationMySql5.DBHandler.DB_USERID + " -p" + DataOperationMySql5.DBHandler.DB_USERPASS + " lanrotiadb > c:\\ProgramData\\LanrotiaV17DataBackup\\caselladb.sql";
 
                 Process process = new Process();
                 process.StartInfo.FileName = "cmd.exe";
@@ -169,7 +170,7 @@ namespace InsightDataMigrationTool
         {
             try
             {
-                string cmdArguments = "mysql -P 3308 -u root -pYOUR_DB_PASSWORD lanrotiadb < c:\\ProgramData\\LanrotiaV17DataBackup\\caselladb.sql";
+                string cmdArguments = "mysql -P 3308 -u " + DataOperationMySql8.DBHandler.DB_USERID + " -p" + DataOperationMySql8.DBHandler.DB_USERPASS + " lanrotiadb < c:\\ProgramData\\LanrotiaV17DataBackup\\caselladb.sql";
 
                 Process process = new Process();
                 process.StartInfo.FileName = "cmd.exe";
@@ -312,6 +313,7 @@ namespace InsightDataMigrationTool
                 {
                     res = true;
                 }
+                mysqlService.Close();
                 return res;
             }
             catch
