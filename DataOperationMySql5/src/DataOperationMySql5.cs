@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -28,11 +27,9 @@ namespace DataOperationMySql5
             // Filtering on table_schema keeps tables of other schemas on the same server out of
             // the list. information_schema.tables lists views as well as base tables.
             string sqlQuery = "SELECT table_name FROM information_schema.tables WHERE table_schema = 'lanrotiadb'";
-            DataTable dataTable = new DataTable();
-
             // On failure the helper shows a message box and returns an empty or partly loaded
             // table, so this method returns fewer names, or none, without throwing.
-            dataTable = DBHandler.ExecuteTableUsingMySQL(sqlQuery);
+            DataTable dataTable = DBHandler.ExecuteTableUsingMySQL(sqlQuery);
             for (int i = 0; i < dataTable.Rows.Count; i++)
             {
                 // Column 0 is table_name, the only column selected.
@@ -65,19 +62,17 @@ namespace DataOperationMySql5
             try
             {
                 Dictionary<string, int> tableAndRowCountsDictionary = new Dictionary<string, int>();
-                List<string> allTableNames = new List<string>();
-
-                allTableNames = GetAllTableNamesforMysql5();
+                List<string> allTableNames = GetAllTableNamesforMysql5();
 
                 for (int i = 0; i < allTableNames.Count; i++)
                 {
-                    int tableRowc = GetRowsCountforMysql5(allTableNames[i]);
+                    int tableRowCount = GetRowsCountforMysql5(allTableNames[i]);
                     // This pause comes after every count, so 100 tables add about 5 seconds to the
                     // run.
                     Thread.Sleep(50);
                     // Add throws on a duplicate key. Table names are unique within one schema, so
                     // each name appears only once here.
-                    tableAndRowCountsDictionary.Add(allTableNames[i], tableRowc);
+                    tableAndRowCountsDictionary.Add(allTableNames[i], tableRowCount);
 
                 }
 

@@ -61,13 +61,13 @@ namespace DataOperationMySql8
 
         static DBHandler()
         {
-            DB_TOOL_MYSQL = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + Path.DirectorySeparatorChar.ToString() + "Lanrotia2022" + Path.DirectorySeparatorChar.ToString() + "Lanrotia Insight" + Path.DirectorySeparatorChar.ToString() + "Database" + Path.DirectorySeparatorChar.ToString() + "MySQL" + Path.DirectorySeparatorChar.ToString() + "MySQL Server 8.0" + Path.DirectorySeparatorChar.ToString() + "bin" + Path.DirectorySeparatorChar.ToString() + "mysql";
-            DB_TOOL_MYSQLDUMP = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + Path.DirectorySeparatorChar.ToString() + "Lanrotia2022" + Path.DirectorySeparatorChar.ToString() + "Lanrotia Insight" + Path.DirectorySeparatorChar.ToString() + "Database" + Path.DirectorySeparatorChar.ToString() + "MySQL" + Path.DirectorySeparatorChar.ToString() + "MySQL Server 8.0" + Path.DirectorySeparatorChar.ToString() + "bin" + Path.DirectorySeparatorChar.ToString() + "mysqldump";
-            DB_TOOL_MYSQLDATADIR = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar.ToString() + "Lanrotia2022" + Path.DirectorySeparatorChar.ToString() + "Lanrotia Insight" + Path.DirectorySeparatorChar.ToString() + "Database" + Path.DirectorySeparatorChar.ToString() + "MySQL" + Path.DirectorySeparatorChar.ToString() + "MySQL Server 8.0" + Path.DirectorySeparatorChar.ToString() + "data";
+            DB_TOOL_MYSQL = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + Path.DirectorySeparatorChar + "Lanrotia2022" + Path.DirectorySeparatorChar + "Lanrotia Insight" + Path.DirectorySeparatorChar + "Database" + Path.DirectorySeparatorChar + "MySQL" + Path.DirectorySeparatorChar + "MySQL Server 8.0" + Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar + "mysql";
+            DB_TOOL_MYSQLDUMP = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + Path.DirectorySeparatorChar + "Lanrotia2022" + Path.DirectorySeparatorChar + "Lanrotia Insight" + Path.DirectorySeparatorChar + "Database" + Path.DirectorySeparatorChar + "MySQL" + Path.DirectorySeparatorChar + "MySQL Server 8.0" + Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar + "mysqldump";
+            DB_TOOL_MYSQLDATADIR = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + "Lanrotia2022" + Path.DirectorySeparatorChar + "Lanrotia Insight" + Path.DirectorySeparatorChar + "Database" + Path.DirectorySeparatorChar + "MySQL" + Path.DirectorySeparatorChar + "MySQL Server 8.0" + Path.DirectorySeparatorChar + "data";
 
             LANROTIA_APP_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-            DB_TOOL_MYSQLDATADIRFORTEXT = LANROTIA_APP_FOLDER + Path.DirectorySeparatorChar.ToString() + "Lanrotia2022" + Path.DirectorySeparatorChar.ToString() + "Lanrotia Insight" + Path.DirectorySeparatorChar.ToString() + "Database" + Path.DirectorySeparatorChar.ToString() + "MySQL" + Path.DirectorySeparatorChar.ToString() + "MySQL Server 8.0" + Path.DirectorySeparatorChar.ToString() + "data" + Path.DirectorySeparatorChar.ToString() + "DbTextFileInfo.txt";
-            DB_TOOL_MYSQLDATADIR_LOCAL_APP_DATA = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)+ Path.DirectorySeparatorChar.ToString() + "VirtualStore" + Path.DirectorySeparatorChar.ToString() + "ProgramData" + Path.DirectorySeparatorChar.ToString()+"Lanrotia2022";
+            DB_TOOL_MYSQLDATADIRFORTEXT = LANROTIA_APP_FOLDER + Path.DirectorySeparatorChar + "Lanrotia2022" + Path.DirectorySeparatorChar + "Lanrotia Insight" + Path.DirectorySeparatorChar + "Database" + Path.DirectorySeparatorChar + "MySQL" + Path.DirectorySeparatorChar + "MySQL Server 8.0" + Path.DirectorySeparatorChar + "data" + Path.DirectorySeparatorChar + "DbTextFileInfo.txt";
+            DB_TOOL_MYSQLDATADIR_LOCAL_APP_DATA = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)+ Path.DirectorySeparatorChar + "VirtualStore" + Path.DirectorySeparatorChar + "ProgramData" + Path.DirectorySeparatorChar+"Lanrotia2022";
         }
         /// <summary>
         /// Contains default SQL minimum value.
@@ -260,7 +260,7 @@ namespace DataOperationMySql8
                 }
                 catch
                 {
-                    MessageBox.Show("Database connection failed."); ;
+                    MessageBox.Show("Database connection failed.");
                 }
                 return mySQLConnection;
             }

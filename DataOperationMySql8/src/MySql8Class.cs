@@ -12,11 +12,10 @@ namespace DataOperationMySql8
         {
             List<string> lstTablenames = new List<string>();
             string query = "SELECT table_name FROM information_schema.tables WHERE table_schema = 'lanrotiadb'";
-            DataTable dtTabellal = new DataTable();
-            dtTabellal = DBHandler.ExecuteTableUsingMySQL(query);
-            for (int i = 0; i < dtTabellal.Rows.Count; i++)
+            DataTable dataTable = DBHandler.ExecuteTableUsingMySQL(query);
+            for (int i = 0; i < dataTable.Rows.Count; i++)
             {
-                lstTablenames.Add(dtTabellal.Rows[i][0].ToString());
+                lstTablenames.Add(dataTable.Rows[i][0].ToString());
             }
             return lstTablenames;
         }
@@ -37,8 +36,7 @@ namespace DataOperationMySql8
             try
             {
                 Dictionary<string, int> dictMysql8 = new Dictionary<string, int>();
-                List<string> lstTablenames = new List<string>();
-                lstTablenames = GetAllTableNamesforMysql8();
+                List<string> lstTablenames = GetAllTableNamesforMysql8();
                 int tableRowsCount = 0;
                 foreach (string tablename in lstTablenames)
                 {
