@@ -34,7 +34,7 @@ namespace InsightDataMigrationTool
         {
             try
             {
-                string path = string.Format(@"{0}", AppDomain.CurrentDomain.BaseDirectory);
+                string path = AppDomain.CurrentDomain.BaseDirectory;
                 
                 // The caller passes scriptsFileName already wrapped in quotes; the log path is
                 // quoted here because BaseDirectory can contain spaces.
@@ -95,14 +95,14 @@ namespace InsightDataMigrationTool
                 return false;
             }
 
-            foreach (KeyValuePair<String, Int32> entry in mysql5)
+            foreach (KeyValuePair<String, Int32> mysql5Entry in mysql5)
             {
                 isEqual = false;
-                foreach (KeyValuePair<String, Int32> entry1 in mysql8)
+                foreach (KeyValuePair<String, Int32> mysql8Entry in mysql8)
                 {
-                    if (entry.Key == entry1.Key)
+                    if (mysql5Entry.Key == mysql8Entry.Key)
                     {
-                        if (entry.Value == entry1.Value)
+                        if (mysql5Entry.Value == mysql8Entry.Value)
                         {
                             isEqual = true;
                             break;
@@ -135,7 +135,7 @@ namespace InsightDataMigrationTool
         {
             try
             {
-                string cmdArguments = "mysqldump -P 3307 -u " + DataOperationMySql5.DBHandler.DB_USERID + " -p" + DataOperationMySql5.DBHandler.DB_USERPASS + " lanrotiadb > c:\\ProgramData\\LanrotiaV17DataBackup\\caselladb.sql";
+                string cmdArguments = "mysqldump -P " + DataOperationMySql5.DBHandler.DB_PORT + " -u " + DataOperationMySql5.DBHandler.DB_USERID + " -p" + DataOperationMySql5.DBHandler.DB_USERPASS + " lanrotiadb > c:\\ProgramData\\LanrotiaV17DataBackup\\caselladb.sql";
 
                 Process process = new Process();
                 process.StartInfo.FileName = "cmd.exe";
@@ -150,7 +150,6 @@ namespace InsightDataMigrationTool
                 // redirection. Closing the writer ends cmd's input, so it exits after this one
                 // command and WaitForExit can return.
                 StreamWriter writer = process.StandardInput;
-                StreamReader reader = process.StandardOutput;
                 writer.WriteLine(cmdArguments);
                 writer.Close();
                 process.WaitForExit();
@@ -170,7 +169,7 @@ namespace InsightDataMigrationTool
         {
             try
             {
-                string cmdArguments = "mysql -P 3308 -u " + DataOperationMySql8.DBHandler.DB_USERID + " -p" + DataOperationMySql8.DBHandler.DB_USERPASS + " lanrotiadb < c:\\ProgramData\\LanrotiaV17DataBackup\\caselladb.sql";
+                string cmdArguments = "mysql -P " + DataOperationMySql8.DBHandler.DB_PORT + " -u " + DataOperationMySql8.DBHandler.DB_USERID + " -p" + DataOperationMySql8.DBHandler.DB_USERPASS + " lanrotiadb < c:\\ProgramData\\LanrotiaV17DataBackup\\caselladb.sql";
 
                 Process process = new Process();
                 process.StartInfo.FileName = "cmd.exe";
@@ -182,7 +181,6 @@ namespace InsightDataMigrationTool
                 process.Start();
 
                 StreamWriter writer = process.StandardInput;
-                StreamReader reader = process.StandardOutput;
                 writer.WriteLine(cmdArguments);
                 writer.Close();
                 process.WaitForExit();

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using DataOperationMySql8;
-using Microsoft.Win32;
 
 namespace InsightDataMigrationTool
 {
@@ -36,7 +34,7 @@ namespace InsightDataMigrationTool
             }
             catch(Exception objex)
             {
-                MessageBox.Show(objex.Message.ToString());
+                MessageBox.Show(objex.Message);
                 return false;
             }
         }
@@ -55,7 +53,7 @@ namespace InsightDataMigrationTool
             }
             catch (Exception objex)
             {
-                MessageBox.Show(objex.Message.ToString());
+                MessageBox.Show(objex.Message);
                 return false;
             }
         }
@@ -106,7 +104,7 @@ namespace InsightDataMigrationTool
                     return;
                }
 
-                // Get User Confimation
+                // Get User Confirmation
                 if (MessageBox.Show("Migration Tool will overwrite all records present in the current database with the records from Lanrotia Insight version 199.005.17.00. Do you want to continue?", "Data Migration Tool", MessageBoxButtons.YesNo) == DialogResult.No)
                 { 
                     return; 
@@ -116,10 +114,8 @@ namespace InsightDataMigrationTool
                 // runs. The whole run blocks the UI thread, so the log may not repaint until it
                 // ends.
                 buttonStartMigration.Enabled = false;
-                Cursor _previousCursor = Cursors.WaitCursor;
-                this.Cursor = _previousCursor;
+                this.Cursor = Cursors.WaitCursor;
                
-                string path = string.Empty;
                 listBoxLog.Items.Clear();
                 listBoxLog.Items.Add("Data Migration Started...");
             
@@ -153,7 +149,7 @@ namespace InsightDataMigrationTool
                 }              
 
                 listBoxLog.Items.Add("Updating Framework related Database Scripts. This may a few minutes. Please wait...");
-                path = string.Format(@"{0}", AppDomain.CurrentDomain.BaseDirectory);      
+                string path = AppDomain.CurrentDomain.BaseDirectory;
                 // The quotes are part of the argument, because ExecuteScripts puts scriptsFileName
                 // on the command line unchanged.
                 string scriptsFileName = "\"" + path + @"DBScripts\LanrotiaInsightModifyDBTables.sql"+ "\"";
@@ -198,13 +194,11 @@ namespace InsightDataMigrationTool
 
                 listBoxLog.Items.Add("Data Migration from MySQL V5.1. to MySQL V8.0. and updating Database is Completed!");
                 buttonStartMigration.Enabled = true;
-                _previousCursor = Cursors.Default;
-                this.Cursor = _previousCursor;
-                buttonStartMigration.Enabled = true;
+                this.Cursor = Cursors.Default;
             }
             catch (Exception objex)
             {
-                MessageBox.Show(objex.Message.ToString());
+                MessageBox.Show(objex.Message);
                 this.Cursor = Cursors.Default;
                 buttonStartMigration.Enabled = true;
             }
